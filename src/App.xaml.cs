@@ -1,0 +1,58 @@
+using System;
+using System.Threading.Tasks;
+using FenriZa.Helpers;
+using FenriZa.Processors;
+using FenriZa.Services;
+using Plugin.Settings;
+using Xamarin.Forms;
+using FenriZa.Views;
+
+namespace FenriZa
+{
+	public partial class App : Application
+	{
+		/// <summary>
+		/// Static so any page can push onto or pop from the single navigation stack built in the
+		/// constructor.
+		/// </summary>
+		public static BBNavigationPage Navigation;
+
+		public App ()
+		{
+			InitializeComponent();
+			Navigation = new BBNavigationPage();
+			// Have to push a page to make this work
+			Navigation.PushAsync(new ContentPage());
+			// MainPage is assigned only after the placeholder push, so the navigation page never
+			// starts with an empty stack.
+			Application.Current.MainPage = Navigation;
+		}
+
+		protected override void OnStart ()
+		{
+			// Handle when your app starts
+			base.OnStart();
+			var autoLogin = Settings.AutoLogin;
+			var page = new ConfigPage();
+			// Always opens the configuration page; the AutoLogin value read above does not change
+			// which page is pushed.
+			Navigation.PushAsync(page);
+		}
+
+		// Internal so I can call it from ConfigPage
+		internal async Task Restart(bool auto)
+		{
+			// Without auto this reruns the launch path and pushes another ConfigPage; with auto it
+			// pushes a placeholder and then MainPage, both onto the existing stack.
+			if(!auto)
+			{
+				OnStart();
+			}
+			else
+			{
+				await Navigation.PushAsync(new ContentPage());
+				await Navigation.PushAsync(new MainPage());
+			}
+		}
+	}
+}
