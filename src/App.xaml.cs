@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using FenriZa.Helpers;
-using FenriZa.Processors;
 using FenriZa.Services;
 using Plugin.Settings;
 using Xamarin.Forms;
@@ -33,16 +32,15 @@ namespace FenriZa
 			// Handle when your app starts
 			base.OnStart();
 			var autoLogin = Settings.AutoLogin;
-			var page = new ConfigPage();
-			// Always opens the configuration page; the AutoLogin value read above does not change
-			// which page is pushed.
+			// With AutoLogin on, the start opens MainPage, which logs in; else the configuration page.
+			Page page = autoLogin ? (Page)new MainPage() : new ConfigPage();
 			Navigation.PushAsync(page);
 		}
 
 		// Internal so I can call it from ConfigPage
 		internal async Task Restart(bool auto)
 		{
-			// Without auto this reruns the launch path and pushes another ConfigPage; with auto it
+			// Without auto this reruns the launch path (OnStart); with auto it
 			// pushes a placeholder and then MainPage, both onto the existing stack.
 			if(!auto)
 			{

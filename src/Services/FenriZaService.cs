@@ -12,6 +12,8 @@ using FenriZa.Models;
 using System.Text;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(FenriZa.Services.FenriZaService))]
+
 namespace FenriZa.Services
 {
 	public class FenriZaService : IFenriZaService
@@ -63,6 +65,9 @@ namespace FenriZa.Services
 
 		public async Task Login()
 		{
+			// MainPage logs in from its constructor: yield so that it is the current page, which
+			// the loading screen goes on, before the connection starts.
+			await Task.Yield();
 			var info = new SubscriptionInformation {
 				HostName = Settings.HostName, 
 				Port = int.Parse(Settings.Port), 

@@ -1,6 +1,5 @@
 using System.Net.Sockets;
 using FenriZa.Helpers;
-using FenriZa.Processors;
 using FenriZa.Services;
 using Xamarin.Forms;
 

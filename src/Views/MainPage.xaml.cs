@@ -1,7 +1,6 @@
 using System.Net.Sockets;
 using FenriZa.Helpers;
 using FenriZa.Models;
-using FenriZa.Processors;
 using FenriZa.Services;
 using FenriZa.ViewModels;
 using Xamarin.Forms;
