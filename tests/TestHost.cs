@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Xamarin.Forms.Platform.MacOS;
@@ -15,10 +16,16 @@ namespace FenriZa.Tests
     /// </summary>
     static class TestHost
     {
+        /// <summary>
+        /// What the host printed: screens and alerts.
+        /// </summary>
+        public static readonly StringWriter Output = new StringWriter();
+
         [ModuleInitializer]
-        internal static void Start()
+        internal static void Init()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("fenriza").FullName);
+            Console.SetOut(TextWriter.Synchronized(Output));
             var ready = new ManualResetEventSlim();
             new Thread(() =>
             {
@@ -28,6 +35,29 @@ namespace FenriZa.Tests
             }) { IsBackground = true }.Start();
             ready.Wait();
         }
+
+        /// <summary>
+        /// Starts the program as the Mac head does, on the host's main loop.
+        /// </summary>
+        public static ConsoleScreen Start()
+        {
+            Output.GetStringBuilder().Clear();
+            return Run(() =>
+            {
+                Forms.LoadApplication(new App());
+                return Forms.Screen;
+            });
+        }
+
+        /// <summary>
+        /// Gives the host the command for the first control on screen that fits: "N" or "N text".
+        /// </summary>
+        public static void Click(Func<object, bool> which, string text = null) => Run(() =>
+        {
+            var number = Forms.Screen.Controls.ToList().FindIndex(x => which(x)) + 1;
+            Assert.True(number > 0, "no such control on screen");
+            Forms.Screen.Execute(text == null ? $"{number}" : $"{number} {text}");
+        });
 
         public static T Run<T>(Func<T> function) => Forms.Invoke(function);
 
