@@ -30,7 +30,7 @@ namespace FenriZa.Tests
         [Fact]
         public void LoginSavesEveryFieldAndConfigDisconnectsBackToTheConfiguration()
         {
-            using var server = new TestServer();
+            var server = NewServer();
             Settings.AutoLogin = false;
             var screen = TestHost.Start();
             var values = new[] { "127.0.0.1", server.Port.ToString(), "mac", "phone9", "http://127.0.0.1:1", "800", "600" };
@@ -60,10 +60,8 @@ namespace FenriZa.Tests
         [Fact]
         public void WithAutoLoginTheStartLogsIn()
         {
-            using var server = new TestServer();
-            Settings.HostName = "127.0.0.1";
-            Settings.Port = server.Port.ToString();
-            Settings.AutoLogin = true;
+            var server = NewServer();
+            Configure(server, autoLogin: true);
 
             TestHost.Start();
 
@@ -74,7 +72,7 @@ namespace FenriZa.Tests
         [Fact]
         public void KeysReachMainPageOnlyWhileItIsShown()
         {
-            using var server = Open(Screen(TextBox("name1", 1), TextBox("name2", 2)));
+            var server = Open(Screen(TextBox("name1", 1), TextBox("name2", 2)));
             var grid = Session.WaitForScreen();
             AppKit.NSEvent.KeyUp("\t");
             TestHost.WaitFor(() => ((VisualElement)grid.Children[1]).IsFocused, "the focus on the next text box");

@@ -12,6 +12,25 @@ namespace FenriZa.Tests
     /// </summary>
     static class Session
     {
+        static readonly System.Collections.Generic.List<TestServer> servers = new System.Collections.Generic.List<TestServer>();
+
+        public static TestServer NewServer()
+        {
+            var server = new TestServer();
+            servers.Add(server);
+            return server;
+        }
+
+        /// <summary>
+        /// Disconnects the program before the servers close, so that no lost connection starts a
+        /// new login in the next test.
+        /// </summary>
+        public static void End()
+        {
+            TestHost.Run(() => DependencyService.Get<IFenriZaService>().Disconnect());
+            servers.ForEach(x => x.Dispose());
+            servers.Clear();
+        }
         public const string Skin = "Title^Foreground~#FF0000`FontSize~10|Grid^RowHeight~40|Gps^Keyboard~GPS";
 
         public static string Screen(params string[] controls) => "ScreenLayout|Main|" + string.Join("`", controls);
@@ -32,13 +51,8 @@ namespace FenriZa.Tests
         /// </summary>
         public static TestServer Open(string screen, bool skinAsked = true, bool barcode = false)
         {
-            var server = new TestServer();
-            Settings.HostName = "127.0.0.1";
-            Settings.Port = server.Port.ToString();
-            Settings.DeviceType = "mac";
-            Settings.DeviceId = "phone1";
-            Settings.AutoLogin = true;
-            Settings.UseBarcode = barcode;
+            var server = NewServer();
+            Configure(server, true, barcode);
             if (skinAsked)
                 Settings.SkinId = 0;
             TestHost.Start();
@@ -47,6 +61,16 @@ namespace FenriZa.Tests
             server.Send(screen);
             WaitForScreen();
             return server;
+        }
+
+        public static void Configure(TestServer server, bool autoLogin, bool barcode = false)
+        {
+            Settings.HostName = "127.0.0.1";
+            Settings.Port = server.Port.ToString();
+            Settings.DeviceType = "mac";
+            Settings.DeviceId = "phone1";
+            Settings.AutoLogin = autoLogin;
+            Settings.UseBarcode = barcode;
         }
 
         public static void Handshake(TestServer server, bool skinAsked)
@@ -68,7 +92,5 @@ namespace FenriZa.Tests
             System.Threading.Thread.Sleep(200);
             return TestHost.Run(() => (Grid)App.Navigation.ContentPage.Content);
         }
-
-        public static void End() => TestHost.Run(() => DependencyService.Get<IFenriZaService>().Disconnect());
     }
 }

@@ -26,6 +26,8 @@ namespace FenriZa.Tests
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("fenriza").FullName);
             Console.SetOut(TextWriter.Synchronized(Output));
+            // The tests block threads while they wait; the program's timers still want theirs.
+            ThreadPool.SetMinThreads(32, 32);
             var ready = new ManualResetEventSlim();
             new Thread(() =>
             {
@@ -44,6 +46,8 @@ namespace FenriZa.Tests
             Output.GetStringBuilder().Clear();
             return Run(() =>
             {
+                // The last test's window closes: its page goes, with its key monitor.
+                (Xamarin.Forms.Application.Current?.MainPage as Xamarin.Forms.NavigationPage)?.CurrentPage.SendDisappearing();
                 Forms.LoadApplication(new App());
                 return Forms.Screen;
             });
@@ -59,7 +63,12 @@ namespace FenriZa.Tests
             Forms.Screen.Execute(text == null ? $"{number}" : $"{number} {text}");
         });
 
-        public static T Run<T>(Func<T> function) => Forms.Invoke(function);
+        public static T Run<T>(Func<T> function)
+        {
+            var result = System.Threading.Tasks.Task.Run(() => Forms.Invoke(function));
+            Assert.True(result.Wait(20000), "the main loop did not answer\n" + Output);
+            return result.Result;
+        }
 
         public static void Run(Action action) => Forms.Invoke(() => { action(); return 0; });
 

@@ -516,8 +516,8 @@ namespace FenriZa.Services
 			{
 				if (entry is IEntry)
 				{
-					((entry as Entry)).Focused -= Uicontrol_Focused;
-					((entry as Entry)).Unfocused -= Uicontrol_Unfocused;
+					((entry as View)).Focused -= Uicontrol_Focused;
+					((entry as View)).Unfocused -= Uicontrol_Unfocused;
 				}
 			}
 

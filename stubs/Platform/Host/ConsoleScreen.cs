@@ -22,6 +22,7 @@ namespace Xamarin.Forms.Platform.MacOS
         {
             this.output = output;
             navigation = (NavigationPage)application.MainPage;
+            navigation.IsPlatformEnabled = true;
             application.DescendantAdded += (sender, e) =>
             {
                 if (e.Element is VisualElement view)
@@ -32,7 +33,7 @@ namespace Xamarin.Forms.Platform.MacOS
             };
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
             {
-                output.WriteLine($"ALERT {alert.Title}: {alert.Message}");
+                this.output.WriteLine($"ALERT {alert.Title}: {alert.Message}");
                 alert.SetResult(false);
             });
             navigation.PropertyChanged += (sender, e) =>
