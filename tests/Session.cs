@@ -31,7 +31,7 @@ namespace FenriZa.Tests
             servers.ForEach(x => x.Dispose());
             servers.Clear();
         }
-        public const string Skin = "Title^Foreground~#FF0000`FontSize~10|Grid^RowHeight~40|Gps^Keyboard~GPS";
+        public const string Skin = "Title^Foreground~#FF0000`FontSize~10|Grid^RowHeight~40|Gps^Keyboard~GPS|Photo^ImageType~Photo";
 
         public static string Screen(params string[] controls) => "ScreenLayout|Main|" + string.Join("`", controls);
 

@@ -1,6 +1,7 @@
 using System;
 using XLabs.Platform.Services.Geolocation;
 using System.Threading.Tasks;
+using Xamarin.Forms;
 
 namespace FenriZa.Services
 {
@@ -21,6 +22,7 @@ namespace FenriZa.Services
             
         void Setup()
         {
+            _geolocator = DependencyService.Get<IGeolocator>();
         }
 
         public async Task<Position> GetPosition(double accuracy)

@@ -8,6 +8,8 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
+using XLabs.Platform.Services.Geolocation;
+using XLabs.Platform.Services.Media;
 
 namespace Xamarin.Forms.Platform.MacOS
 {
@@ -30,6 +32,8 @@ namespace Xamarin.Forms.Platform.MacOS
             Device.Info = new WindowInfo(new Size(width, height));
             Device.SetIdiom(TargetIdiom.Desktop);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
+            DependencyService.Register<IGeolocator, Geolocator>();
+            DependencyService.Register<IMediaPicker, MediaPicker>();
         }
 
         /// <summary>
