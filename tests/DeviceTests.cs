@@ -79,11 +79,15 @@ namespace FenriZa.Tests
         }
 
         [Fact]
-        public void AFailedUploadGivesTheAlertAndTheConfirmationStillGoes()
+        public void AFailedCaptureOrUploadGivesItsAlertAndTheConfirmationStillGoes()
         {
-            Environment.SetEnvironmentVariable("FENRIZA_CAMERA_IMAGE", Path.GetTempFileName());
             Settings.ImageServer = $"http://127.0.0.1:{FreePort()}/";
             var server = Open(Screen(Photo, Button("@Confirm", 1, "")));
+            TestHost.Click(x => x is Button button && button.Text == "Take");
+            TestHost.WaitFor(() => TestHost.Output.ToString().Contains("ALERT Error: No camera image"), "the capture's alert");
+            Assert.Null(TestHost.Run(() => OnScreen().OfType<BBImageControl>().Single().ImageFile));
+
+            Environment.SetEnvironmentVariable("FENRIZA_CAMERA_IMAGE", Path.GetTempFileName());
             TestHost.Click(x => x is Button button && button.Text == "Take");
             TestHost.WaitFor(() => OnScreen().OfType<BBImageControl>().Single().ImageFile != null, "the image");
 

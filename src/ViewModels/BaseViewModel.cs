@@ -31,5 +31,10 @@ namespace FenriZa.ViewModels
 			get { return isBusy; }
 			set { SetProperty(ref isBusy, value); }
 		}
+
+		/// <summary>
+		/// What the configuration page's Login button binds its IsEnabled to.
+		/// </summary>
+		public bool IsNotBusy => !IsBusy;
 	}
 }
