@@ -70,7 +70,7 @@ namespace FenriZa.Tests
             return result.Result;
         }
 
-        public static void Run(Action action) => Forms.Invoke(() => { action(); return 0; });
+        public static void Run(Action action) => Run(() => { action(); return 0; });
 
         /// <summary>
         /// Polls the condition on the main loop until it holds, for ten seconds at most.
