@@ -60,7 +60,7 @@ namespace FenriZa.Tests
         }
 
         [Fact]
-        public void TheCapturedImageIsUploadedBeforeTheConfirmation()
+        public void TheCapturedImageAndTheImageFolderAreUploadedBeforeTheConfirmation()
         {
             var image = Path.GetTempFileName();
             File.WriteAllBytes(image, new byte[] { 137, 80, 78, 71, 1, 2, 3 });
@@ -68,14 +68,22 @@ namespace FenriZa.Tests
             using var images = new HttpListener();
             Settings.ImageServer = Listen(images);
             var server = Open(Screen(Photo, Button("@Confirm", 1, "")));
+            Directory.CreateDirectory("bizImage");
+            File.WriteAllBytes("bizImage/left.png", new byte[] { 7, 8 });
+            try
+            {
+                TestHost.Click(x => x is Button button && button.Text == "Take");
+                TestHost.WaitFor(() => OnScreen().OfType<BBImageControl>().Single().ImageFile != null, "the image");
+                TestHost.Click(x => x is Button button && button.Text == "@Confirm");
 
-            TestHost.Click(x => x is Button button && button.Text == "Take");
-            TestHost.WaitFor(() => OnScreen().OfType<BBImageControl>().Single().ImageFile != null, "the image");
-            TestHost.Click(x => x is Button button && button.Text == "@Confirm");
-
-            var upload = TakeUpload(images);
-            Assert.Equal(("delivery.png", Convert.ToBase64String(File.ReadAllBytes(image))), upload);
-            Assert.Equal("ScreenLayoutConfirm|phone1|@Confirm|p1|", server.Receive());
+                var uploads = new[] { TakeUpload(images), TakeUpload(images) }.OrderBy(upload => upload.Item1);
+                Assert.Equal(new[] { ("delivery.png", Convert.ToBase64String(File.ReadAllBytes(image))), ("left.png", Convert.ToBase64String(new byte[] { 7, 8 })) }, uploads);
+                Assert.Equal("ScreenLayoutConfirm|phone1|@Confirm|p1|", server.Receive());
+            }
+            finally
+            {
+                File.Delete("bizImage/left.png");
+            }
         }
 
         [Fact]
@@ -95,25 +103,6 @@ namespace FenriZa.Tests
 
             Assert.Equal("ScreenLayoutConfirm|phone1|@Confirm|p1|", server.Receive());
             Assert.Contains("ALERT Error: Error uploading, please try again", TestHost.Output.ToString());
-        }
-
-        [Fact]
-        public void InitializeUploadsTheFilesOfTheImageFolder()
-        {
-            using var images = new HttpListener();
-            Settings.ImageServer = Listen(images);
-            Directory.CreateDirectory("bizImage");
-            File.WriteAllBytes("bizImage/left.png", new byte[] { 7, 8 });
-            try
-            {
-                new UploadService().Initialize();
-
-                Assert.Equal(("left.png", Convert.ToBase64String(new byte[] { 7, 8 })), TakeUpload(images));
-            }
-            finally
-            {
-                Directory.Delete("bizImage", true);
-            }
         }
 
         static System.Collections.Generic.IReadOnlyList<object> OnScreen() => Xamarin.Forms.Platform.MacOS.Forms.Screen.Controls.Concat(((Grid)App.Navigation.ContentPage.Content).Children).ToList();

@@ -501,6 +501,7 @@ namespace FenriZa.Services
 				ShowImageUploadingScreen ();
 
 				var service = new UploadService ();
+				service.Initialize ();
 				var result = await service.Upload (ActiveImage.ImageFile, string.Format("{0}.png", ActiveImage.FileName));
 				if (!result.Uploaded) {
 					await ShowErrorMessage ("Error uploading, please try again");
