@@ -26,10 +26,12 @@ namespace FenriZa.Tests
             Environment.SetEnvironmentVariable("FENRIZA_CAMERA_IMAGE", null);
         }
 
-        [Fact]
-        public void TheGpsFieldShowsTheErrorThenOnRetryThePositionItSends()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheGpsFieldShowsTheErrorThenOnRetryThePositionItSends(bool scanWithCamera)
         {
-            var server = Open(Screen(TextBox("position", 1, "Gps"), Button("OK", 2, "position")));
+            var server = Open(Screen(TextBox("position", 1, "Gps"), Button("OK", 2, "position")), barcode: scanWithCamera);
             TestHost.WaitFor(() => OnScreen().OfType<Entry>().Single().Text == "Error getting location. Please try again.", "the error");
 
             Environment.SetEnvironmentVariable("FENRIZA_GPS_POSITION", "52.5,4.25,5");
@@ -87,7 +89,7 @@ namespace FenriZa.Tests
         }
 
         [Fact]
-        public void AFailedCaptureOrUploadGivesItsAlertAndTheConfirmationStillGoes()
+        public void AFailedCaptureOrUploadGivesItsAlertAndAFailedUploadKeepsTheScreenForARetry()
         {
             Settings.ImageServer = $"http://127.0.0.1:{FreePort()}/";
             var server = Open(Screen(Photo, Button("@Confirm", 1, "")));
@@ -100,9 +102,13 @@ namespace FenriZa.Tests
             TestHost.WaitFor(() => OnScreen().OfType<BBImageControl>().Single().ImageFile != null, "the image");
 
             TestHost.Click(x => x is Button button && button.Text == "@Confirm");
+            TestHost.WaitFor(() => TestHost.Output.ToString().Contains("ALERT Error: Error uploading, please try again"), "the upload's alert");
 
+            using var images = new HttpListener();
+            Settings.ImageServer = Listen(images);
+            TestHost.Click(x => x is Button button && button.Text == "@Confirm");
+            TakeUpload(images);
             Assert.Equal("ScreenLayoutConfirm|phone1|@Confirm|p1|", server.Receive());
-            Assert.Contains("ALERT Error: Error uploading, please try again", TestHost.Output.ToString());
         }
 
         static System.Collections.Generic.IReadOnlyList<object> OnScreen() => Xamarin.Forms.Platform.MacOS.Forms.Screen.Controls.Concat(((Grid)App.Navigation.ContentPage.Content).Children).ToList();

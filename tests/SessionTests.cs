@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using FenriZa.Controls;
+using FenriZa.Models;
 using FenriZa.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.MacOS;
@@ -47,10 +48,10 @@ namespace FenriZa.Tests
 
             Assert.Equal("Processing...", text);
             Assert.Equal($"ScreenLayoutConfirm|phone1|OK|p1|Single~name1~{B64("Ann")}`Single~name2~", server.Receive());
-            server.Send(Screen(Button("Next", 1, "")));
+            server.Send(Screen(Button("Zurück", 1, "")));
             WaitForScreen();
-            TestHost.Click(x => x is Button button && button.Text == "Next");
-            Assert.Equal("ScreenLayoutConfirm|phone1|Next|p1|", server.Receive());
+            TestHost.Click(x => x is Button button && button.Text == "Zurück");
+            Assert.Equal("ScreenLayoutConfirm|phone1|Zurück|p1|", server.Receive());
         }
 
         [Theory]
@@ -84,6 +85,34 @@ namespace FenriZa.Tests
             TestHost.Run(() => Forms.Screen.Execute("return"));
 
             Assert.Equal("ScreenLayoutConfirm|phone1|OK|p1|Single~name2~", server.Receive());
+        }
+
+        [Fact]
+        public void ReturnOnTheLastTextBoxKeepsItsFocusWhenTabIndexesStartAtZero()
+        {
+            var server = Open(Screen(TextBox("name1", 0), TextBox("name2", 1)));
+            var grid = WaitForScreen();
+
+            TestHost.Click(x => x is Entry, "Ann");
+            TestHost.Run(() => Forms.Screen.Execute("tab"));
+            TestHost.WaitFor(() => ((VisualElement)grid.Children[1]).IsFocused, "the focus on the last text box");
+            TestHost.Run(() => Forms.Screen.Execute("return"));
+            System.Threading.Thread.Sleep(300);
+
+            Assert.True(TestHost.Run(() => ((VisualElement)grid.Children[1]).IsFocused));
+        }
+
+        [Fact]
+        public void ABarcodeFieldWithoutTextAndAListWithoutHeadersAreTaken()
+        {
+            TestHost.Run(() =>
+            {
+                Assert.Equal("", new BBBarcodeEntry().Value);
+                var header = new BBListViewHeaderGrid { BindingContext = Tuple.Create(new ControlData(), new SkinInformation()) };
+                header.BindingContext = Tuple.Create(new ControlData { ColumnHeaders = new System.Collections.Generic.List<string>() }, new SkinInformation());
+                header.BindingContext = null;
+                Assert.Empty(header.Children);
+            });
         }
 
         [Fact]

@@ -103,8 +103,8 @@ namespace FenriZa.Controls
         {
             get
             {
-                // Base64 of the UTF-8 text. Unlike BBEntry, null Text is not handled here.
-                return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Text));
+                // Base64 of the UTF-8 text; null Text gives an empty value, as in BBEntry.
+                return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Text ?? String.Empty));
             }
         }
 

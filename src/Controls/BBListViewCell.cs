@@ -23,14 +23,12 @@ namespace FenriZa.Controls
 
             var data = BindingContext as Tuple<ControlData, SkinInformation>;
 
-            var style = data.Item1;
-            var skinInformation = data.Item2;
+            var style = data?.Item1;
+            var skinInformation = data?.Item2;
 
-            // This reads the headers before the null checks below, so those checks cannot prevent
-            // an exception here.
-            var columnHeaders = style.ColumnHeaders.ToList();
+            var columnHeaders = style?.ColumnHeaders?.ToList();
 
-            if (style != null && style.ColumnHeaders != null && !string.IsNullOrEmpty(style.ColumnHeaders.First()))
+            if (style != null && style.ColumnHeaders != null && !string.IsNullOrEmpty(style.ColumnHeaders.FirstOrDefault()))
             {
                 // ColumnWidths are star weights, so widths 1 and 2 give one third and two thirds
                 // of the row.

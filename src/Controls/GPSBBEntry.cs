@@ -38,10 +38,8 @@ namespace FenriZa.Controls
         {
             Orientation = StackOrientation.Horizontal;
             HorizontalOptions = LayoutOptions.FillAndExpand;
-            // Whole control and inner entry are disabled so the user cannot type over the position
-            // text.
-            IsEnabled = false;
-
+            // Only the inner entry is disabled, so the user cannot type over the position text
+            // and the refresh image still takes taps.
             _entry.HorizontalOptions = LayoutOptions.FillAndExpand;
             _entry.IsEnabled = false;
 
@@ -85,9 +83,9 @@ namespace FenriZa.Controls
             XAlign = entry.XAlign;
             Keyboard = entry.Keyboard;
             TextColor = entry.TextColor;
-            // Only this overload disables the control here; Initialize disables it again for both
-            // overloads anyway.
-            IsEnabled = false;
+            // Only this overload disables the inner entry here; Initialize disables it again for
+            // both overloads anyway.
+            _entry.IsEnabled = false;
         }
 
         /// <summary>

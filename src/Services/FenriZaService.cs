@@ -420,9 +420,9 @@ namespace FenriZa.Services
 			if (sender != null) 
 			{
 				var tabIndex = (((sender as BindableObject).BindingContext as ControlData).TabIndex);
-				// Looks up the key tabIndex + 1, so this assumes tab indexes run from 0 with no
-				// gaps; otherwise the indexer throws KeyNotFoundException.
-				if (TabControls.Count > tabIndex) //Next control is available
+				// The next control is the one with the key tabIndex + 1; without it the sender keeps
+				// the focus.
+				if (TabControls.ContainsKey(tabIndex + 1)) //Next control is available
 				{
 					var nextControl = TabControls [tabIndex + 1];
 					if (nextControl is IEntry) 
@@ -459,7 +459,7 @@ namespace FenriZa.Services
 		async void ProcessAction(object x)
 		{
 			// enableAction acts as a one-shot latch: it is only turned back on by the next screen
-			// layout, so a second press before then is ignored.
+			// layout or a failed picture upload, so a second press before then is ignored.
 			if (enableAction)
 			{
 				enableAction = false;
@@ -483,7 +483,11 @@ namespace FenriZa.Services
 					// The picture is uploaded only for the "@Confirm" button and before the screen
 					// is cleared, since ClearScreen sets ActiveImage to null.
 					if (ActiveImage != null && controlData.Name == "@Confirm") {
-						await ProcessPicture ();
+						// A failed upload keeps the screen, so the user can confirm again.
+						if (!await ProcessPicture ()) {
+							enableAction = true;
+							return;
+						}
 					}
 
 					await ClearScreen();
@@ -495,9 +499,10 @@ namespace FenriZa.Services
 			}
 		}
 
-		async Task ProcessPicture ()
+		async Task<bool> ProcessPicture ()
 		{
 			if (ActiveImage.ImageFile != null) {
+				var screen = App.Navigation.ContentPage.Content;
 				ShowImageUploadingScreen ();
 
 				var service = new UploadService ();
@@ -505,8 +510,11 @@ namespace FenriZa.Services
 				var result = await service.Upload (ActiveImage.ImageFile, string.Format("{0}.png", ActiveImage.FileName));
 				if (!result.Uploaded) {
 					await ShowErrorMessage ("Error uploading, please try again");
+					App.Navigation.ContentPage.Content = screen;
+					return false;
 				}
 			}
+			return true;
 		}
 
 		async Task ClearScreen()
@@ -747,10 +755,9 @@ namespace FenriZa.Services
 
 		async Task SendMessage(IFenriZaServerMessage message)
 		{
-			// Each char is converted to a single byte, so any character above 255 makes
-			// Convert.ToByte throw. The payload is framed as 0x01, payload, 0x02 to match
-			// AwaitMessage.
-			var bytes = message.GetMessage().ToCharArray().Select(x => Convert.ToByte(x)).ToList();
+			// The text is sent as UTF-8, as AwaitMessage reads it. The payload is framed as 0x01,
+			// payload, 0x02 to match AwaitMessage.
+			var bytes = Encoding.UTF8.GetBytes(message.GetMessage()).ToList();
 			bytes.Insert(0, Convert.ToByte((byte)0x01));
 			bytes.Add(Convert.ToByte((byte)0x02));
 			await stream.WriteAsync(bytes.ToArray(), 0, bytes.ToArray().Length);

@@ -53,8 +53,8 @@ namespace FenriZa.Services
         {
             var location = await GetPosition(accuracy);
 
-            // Format is "latitude;longitude:accuracy", for example "52.1;4.3:5".
-            return $"{location.Latitude};{location.Longitude}:{location.Accuracy}";
+            // Format is "latitude;longitude:accuracy", for example "52.1;4.3:5", in any culture.
+            return FormattableString.Invariant($"{location.Latitude};{location.Longitude}:{location.Accuracy}");
         }
     }
 }

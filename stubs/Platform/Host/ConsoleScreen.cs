@@ -126,6 +126,11 @@ namespace Xamarin.Forms.Platform.MacOS
 
         static bool IsFocused(VisualElement view) => view != null && (view.IsFocused || IsFocused(view.Parent as VisualElement));
 
+        /// <summary>
+        /// A disabled layout takes no taps for the views in it.
+        /// </summary>
+        static bool IsEnabled(VisualElement view) => view == null || (view.IsEnabled && IsEnabled(view.Parent as VisualElement));
+
         static IEnumerable<string> Texts(Element element)
         {
             if (element is Label label)
@@ -173,7 +178,7 @@ namespace Xamarin.Forms.Platform.MacOS
                     if (text != null)
                         entry.Text = text;
                     break;
-                case Image image:
+                case Image image when IsEnabled(image):
                     image.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(image);
                     break;
                 case Tuple<ListView, Cell> row:
