@@ -58,7 +58,7 @@ namespace FenriZa.Tests
             Assert.Equal(new[] { "2", "Bar|x" }, rows[2]);
             Assert.Equal(new[] { "Id", "Name" }, message.Controls[3].ColumnHeaders);
             Assert.Equal(new[] { 1, 2 }, message.Controls[3].ColumnWidths);
-            Assert.True(message.Controls[3].IsIcongGrid == false, "the \"|\" stands in the third row, past the two that mark an icon grid");
+            Assert.True(message.Controls[3].IsIconGrid == false, "the \"|\" stands in the third row, past the two that mark an icon grid");
         }
 
         [Fact]
@@ -66,7 +66,7 @@ namespace FenriZa.Tests
         {
             var text = $"ScreenLayout|Menu|Grid~0~0~4~5~~~~~menu~p1~1~Item#{B64("Open|[open.png]")}#{B64("Quit|[quit.png]")}~Item~1";
 
-            Assert.True(((ScreenLayoutMessage)ClientMessageParser.Parse(text)).Controls[0].IsIcongGrid);
+            Assert.True(((ScreenLayoutMessage)ClientMessageParser.Parse(text)).Controls[0].IsIconGrid);
         }
 
         [Fact]

@@ -44,6 +44,6 @@ namespace FenriZa.Models
 		/// <summary>
 		/// Set during parsing when a cell in the first two rows contains "|".
 		/// </summary>
-		public Boolean IsIcongGrid { get; set; }
+		public Boolean IsIconGrid { get; set; }
 	}
 }

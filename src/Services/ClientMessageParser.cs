@@ -143,11 +143,11 @@ namespace FenriZa.Services
 								var item = grid.Count == 0 ? cellvalue : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(cellvalue));
 								// Only the first two rows are checked; a "|" inside a cell marks
 								// the grid as an icon grid.
-								if (grid.Count < 2 && !controldataParts.IsIcongGrid)
+								if (grid.Count < 2 && !controldataParts.IsIconGrid)
 								{
 									if (item.Contains("|"))
 									{
-										controldataParts.IsIcongGrid = true;
+										controldataParts.IsIconGrid = true;
 									}
 								}
 								row.Add(item);

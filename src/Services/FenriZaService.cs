@@ -557,7 +557,7 @@ namespace FenriZa.Services
 					break;
 				case FenriZaControlType.Grid:
 					DebugHelper.Tick ("Parse grid");
-					if (control.IsIcongGrid) {
+					if (control.IsIconGrid) {
 						// Row 0 of the grid data is skipped; every other row is paired with its
 						// control and the current skin for the item templates.
 						view = new BBIconGrid { BindingContext = control.Rows.Skip (1).Select (x => new Tuple<ControlData, IList<string>, SkinInformation> (control, x, StateStorage.SkinInformation)) };
