@@ -23,18 +23,18 @@ namespace FenriZa.Controls
 
             var data = BindingContext as Tuple<ControlData, SkinInformation>;
 
-            var style = data?.Item1;
+            var control = data?.Item1;
             var skinInformation = data?.Item2;
 
-            var columnHeaders = style?.ColumnHeaders?.ToList();
+            var columnHeaders = control?.ColumnHeaders?.ToList();
 
-            if (style != null && style.ColumnHeaders != null && !string.IsNullOrEmpty(style.ColumnHeaders.FirstOrDefault()))
+            if (control != null && control.ColumnHeaders != null && !string.IsNullOrEmpty(control.ColumnHeaders.FirstOrDefault()))
             {
                 // ColumnWidths are star weights, so widths 1 and 2 give one third and two thirds
                 // of the row.
-                for (var columnCounter = 0; columnCounter < style.ColumnWidths.Count; columnCounter++)
+                for (var columnCounter = 0; columnCounter < control.ColumnWidths.Count; columnCounter++)
                 {
-                    ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(style.ColumnWidths[columnCounter], GridUnitType.Star) });
+                    ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(control.ColumnWidths[columnCounter], GridUnitType.Star) });
                 }
 
                 var backgroundView = new Label
@@ -43,30 +43,30 @@ namespace FenriZa.Controls
                 };
 
                 // One grey label spans every header column to form the header background.
-                SetColumnSpan(backgroundView, style.ColumnHeaders.Count);
+                SetColumnSpan(backgroundView, control.ColumnHeaders.Count);
                 backgroundView.BackgroundColor = Color.FromRgb(211, 211, 211);
                 Children.Add(backgroundView);
 
-                if (style.ColumnHeaders != null && style.ColumnHeaders.Count > 0)
+                if (control.ColumnHeaders != null && control.ColumnHeaders.Count > 0)
                 {
-                    for (var columnHeaderCounter = 0; columnHeaderCounter < style.ColumnHeaders.Count; columnHeaderCounter++)
+                    for (var columnHeaderCounter = 0; columnHeaderCounter < control.ColumnHeaders.Count; columnHeaderCounter++)
                     {
                         // A column of width zero or less gets no label, which hides that column.
                         // ColumnWidths must have at least as many entries as ColumnHeaders.
-                        if (style.ColumnWidths[columnHeaderCounter] > 0)
+                        if (control.ColumnWidths[columnHeaderCounter] > 0)
                         {
                             var label = new BBLabel
                             {
-                                Text = style.ColumnHeaders[columnHeaderCounter],
+                                Text = control.ColumnHeaders[columnHeaderCounter],
                                 HorizontalOptions = LayoutOptions.Start,
                                 VerticalOptions = LayoutOptions.Center
                             };
 
-                            if (style.StyleId != String.Empty)
+                            if (control.StyleId != String.Empty)
                             {
-                                if( skinInformation.Items.Any(x => x.Id == style.StyleId) ){
+                                if( skinInformation.Items.Any(x => x.Id == control.StyleId) ){
                                     // Single throws if more than one skin item shares the StyleId.
-                                    foreach (var prop in skinInformation.Items.Single(x => x.Id == style.StyleId).Values)
+                                    foreach (var prop in skinInformation.Items.Single(x => x.Id == control.StyleId).Values)
                                     {
                                         switch (prop.Key)
                                         {
@@ -118,22 +118,22 @@ namespace FenriZa.Controls
             // Direct cast, so a binding context of any other type throws.
             var data = (Tuple<ControlData, IList<string>, SkinInformation>)BindingContext;
 
-            var style = data.Item1;
+            var control = data.Item1;
             var row = data.Item2;
             var skinInformation = data.Item3;
 
             if (row != null)
             {
-                for (var columnCounter = 0; columnCounter < style.ColumnWidths.Count; columnCounter++)
+                for (var columnCounter = 0; columnCounter < control.ColumnWidths.Count; columnCounter++)
                 {
-                    DataGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(style.ColumnWidths[columnCounter], GridUnitType.Star) });
+                    DataGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(control.ColumnWidths[columnCounter], GridUnitType.Star) });
                 }
 
                 for (var columnCounter = 0; columnCounter < row.Count; columnCounter++)
                 {
                     // Cells beyond the configured widths, and columns of width zero or less, are
                     // skipped.
-                    if (style.ColumnWidths.Count > columnCounter && style.ColumnWidths[columnCounter] > 0)
+                    if (control.ColumnWidths.Count > columnCounter && control.ColumnWidths[columnCounter] > 0)
                     {
                         var label = new BBLabel
                         {
@@ -142,11 +142,11 @@ namespace FenriZa.Controls
                             Text = row[columnCounter]
                         };
 
-                        if (style.StyleId != String.Empty)
+                        if (control.StyleId != String.Empty)
                         {
-                            if (skinInformation.Items.Any(x => x.Id == style.StyleId))
+                            if (skinInformation.Items.Any(x => x.Id == control.StyleId))
                             {
-                                foreach (var prop in skinInformation.Items.Single(x => x.Id == style.StyleId).Values)
+                                foreach (var prop in skinInformation.Items.Single(x => x.Id == control.StyleId).Values)
                                 {
                                     switch (prop.Key)
                                     {

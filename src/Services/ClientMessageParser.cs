@@ -13,17 +13,17 @@ namespace FenriZa.Services
 		/// <summary>
 		/// Parse the specified message.
 		/// </summary>
-		/// <param name="m">M.</param>
-		public static IFenriZaClientMessage Parse(string m)
+		/// <param name="message">The message text.</param>
+		public static IFenriZaClientMessage Parse(string message)
 		{
 			//Split the string in first part and remainder
 			DebugHelper.Tick("Start parse");
 			// Splitting with a limit of 2 keeps any later separators inside the payload, e.g.
 			// "A~1~2" gives "A" and "1~2" if the separator is "~".
-			var s = m.Split(Constants.SegmentSeparator, 2);
+			var parts = message.Split(Constants.SegmentSeparator, 2);
 
 			//Get the message type
-			var messagetype = s[0];
+			var messagetype = parts[0];
 			// Enum.Parse throws on an unknown type name, so an unrecognised message type aborts
 			// Parse.
 			var msgType = (FenriZaClientMessageType)Enum.Parse(typeof(FenriZaClientMessageType), messagetype);
@@ -32,11 +32,11 @@ namespace FenriZa.Services
 			switch (msgType)
 			{
 				case FenriZaClientMessageType.DeviceInformation:
-					return ParseDeviceInformationMessage(m.Split(Constants.SegmentSeparator, 2)[1]);
+					return ParseDeviceInformationMessage(message.Split(Constants.SegmentSeparator, 2)[1]);
 				case FenriZaClientMessageType.SkinInformation:
-					return ParseSkinInformationMessage(m.Split(Constants.SegmentSeparator, 2)[1]);
+					return ParseSkinInformationMessage(message.Split(Constants.SegmentSeparator, 2)[1]);
 				case FenriZaClientMessageType.ScreenLayout:
-					return ParseScreenLayoutMessage(m.Split(Constants.SegmentSeparator, 2)[1]);
+					return ParseScreenLayoutMessage(message.Split(Constants.SegmentSeparator, 2)[1]);
 				default:
 					// Types without a payload parser still return a message carrying only their
 					// type.
@@ -56,12 +56,12 @@ namespace FenriZa.Services
 		{
 			// The payload must hold at least three fields in the order skin id, grid columns, grid
 			// rows; missing or non-numeric fields throw.
-			var s1 = payload.Split(Constants.SegmentSeparator);
+			var fields = payload.Split(Constants.SegmentSeparator);
 			var deviceInformation = new DeviceInformation()
 			{
-				SkinId = int.Parse(s1[0]),
-				GridColumns = int.Parse(s1[1]),
-				GridRows = int.Parse(s1[2])
+				SkinId = int.Parse(fields[0]),
+				GridColumns = int.Parse(fields[1]),
+				GridRows = int.Parse(fields[2])
 			};
 
 			var message = new DeviceInformationMessage()
@@ -77,10 +77,10 @@ namespace FenriZa.Services
 			DebugHelper.Tick("Parse screenlayout");
 			var message = new ScreenLayoutMessage();
 
-			var s1 = payload.Split(Constants.SegmentSeparator);
+			var fields = payload.Split(Constants.SegmentSeparator);
 
-			message.ScreenType = s1[0];
-			message.Controls = ParseControlData(s1[1]);
+			message.ScreenType = fields[0];
+			message.Controls = ParseControlData(fields[1]);
 
 			return message;
 		}
@@ -96,7 +96,7 @@ namespace FenriZa.Services
 
 			var data = new List<ControlData>();
 
-			var controldataParts = new ControlData();
+			var controlData = new ControlData();
 			var i = 0;
 			var start = 0;
 
@@ -107,12 +107,12 @@ namespace FenriZa.Services
 					var part = payload.Substring(start, j - start);
 
 
-					FillControlData(controldataParts, i, part);
+					FillControlData(controlData, i, part);
 
 					start = j + 1;
 					i++;
 					//Special case for grids
-					if (i == 12 && controldataParts.Type == FenriZaControlType.Grid)
+					if (i == 12 && controlData.Type == FenriZaControlType.Grid)
 					{
 						Console.WriteLine("Processing Grid Controls");
 						//Move to first item
@@ -143,11 +143,11 @@ namespace FenriZa.Services
 								var item = grid.Count == 0 ? cellvalue : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(cellvalue));
 								// Only the first two rows are checked; a "|" inside a cell marks
 								// the grid as an icon grid.
-								if (grid.Count < 2 && !controldataParts.IsIconGrid)
+								if (grid.Count < 2 && !controlData.IsIconGrid)
 								{
 									if (item.Contains("|"))
 									{
-										controldataParts.IsIconGrid = true;
+										controlData.IsIconGrid = true;
 									}
 								}
 								row.Add(item);
@@ -172,7 +172,7 @@ namespace FenriZa.Services
 						row.Add(grid.Count == 0 ? last : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(last)));
 						grid.Add(row);
 
-						controldataParts.Rows = grid;
+						controlData.Rows = grid;
 
 						start = j + 1;
 						i++;
@@ -184,8 +184,8 @@ namespace FenriZa.Services
 				// added before the next one starts.
 				if (payload[j] == Constants.ListItemSeparator[0])
 				{
-					data.Add(controldataParts);
-					controldataParts = new ControlData();
+					data.Add(controlData);
+					controlData = new ControlData();
 
 					i = 0;
 				}
@@ -194,8 +194,8 @@ namespace FenriZa.Services
 				if (j + 1 == payload.Length)
 				{
 					var part = payload.Substring(start);
-					FillControlData(controldataParts, i, part);
-					data.Add(controldataParts);
+					FillControlData(controlData, i, part);
+					data.Add(controlData);
 				}
 
 			}
@@ -203,9 +203,9 @@ namespace FenriZa.Services
 			return data;
 		}
 
-		static void FillControlData(ControlData cd, int count, string value)
+		static void FillControlData(ControlData cd, int index, string value)
 		{
-			switch (count)
+			switch (index)
 			{
 				case 0: //Type
 					cd.Type = (FenriZaControlType)Enum.Parse(typeof(FenriZaControlType), value);

@@ -278,11 +278,11 @@ namespace FenriZa.Services
 			// received or sent for more than 65 seconds.
 			if (DateTime.Now - lastMessage > TimeSpan.FromSeconds(65))
 			{
-				var publishChangedInfo = new HeartbeatMessage
+				var heartbeat = new HeartbeatMessage
 				{
 					DeviceId = SubscriptionInformation.DeviceId
 				};
-				await SendMessage(publishChangedInfo);
+				await SendMessage(heartbeat);
 				lastMessage = DateTime.Now;
 			}
 		}
@@ -719,13 +719,13 @@ namespace FenriZa.Services
 
 			// Grid positions are attached to the final view, after any wrapping done by the
 			// Keyboard style.
-			var column = view as View;
-			Grid.SetColumn(column, control.Column);
-			Grid.SetRow(column, control.Row);
-			Grid.SetColumnSpan(column, control.ColumnSpan);
-			Grid.SetRowSpan(column, control.RowSpan);
+			var result = view as View;
+			Grid.SetColumn(result, control.Column);
+			Grid.SetRow(result, control.Row);
+			Grid.SetColumnSpan(result, control.ColumnSpan);
+			Grid.SetRowSpan(result, control.RowSpan);
 			DebugHelper.Tick ("Complete parse controldata");
-			return column;
+			return result;
 		}
 
 		async Task<IFenriZaClientMessage> AwaitMessage()

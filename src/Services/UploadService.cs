@@ -82,9 +82,9 @@ namespace FenriZa.Services
 
             using (FileStream fs = File.Create(fileName))
             {
-                foreach (var richtje in image)
+                foreach (var imageByte in image)
                 {
-                    fs.WriteByte(richtje);
+                    fs.WriteByte(imageByte);
                 }
             }
         }
