@@ -31,9 +31,8 @@ namespace FenriZa
 		{
 			// Handle when your app starts
 			base.OnStart();
-			var autoLogin = Settings.AutoLogin;
 			// With AutoLogin on, the start opens MainPage, which logs in; else the configuration page.
-			Page page = autoLogin ? (Page)new MainPage() : new ConfigPage();
+			Page page = Settings.AutoLogin ? (Page)new MainPage() : new ConfigPage();
 			Navigation.PushAsync(page);
 		}
 

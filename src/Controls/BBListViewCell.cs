@@ -26,8 +26,6 @@ namespace FenriZa.Controls
             var control = data?.Item1;
             var skinInformation = data?.Item2;
 
-            var columnHeaders = control?.ColumnHeaders?.ToList();
-
             if (control != null && control.ColumnHeaders != null && !string.IsNullOrEmpty(control.ColumnHeaders.FirstOrDefault()))
             {
                 // ColumnWidths are star weights, so widths 1 and 2 give one third and two thirds

@@ -105,8 +105,7 @@ namespace FenriZa.Messages
         public string GetMessage()
         {
             // ButtonPressed and Variables must not be null.
-            var output = $"{Type.ToString()}|{DeviceId}|{ButtonPressed.Name}|{ButtonPressed.ProcessId}|{string.Join("`", Variables.Select(x => (x.Value.Contains("#") ? "Row" : "Single") + Constants.ListItemContentSeparator[0] + x.Key + Constants.ListItemContentSeparator[0] + x.Value))}";
-            return output;
+            return $"{Type.ToString()}|{DeviceId}|{ButtonPressed.Name}|{ButtonPressed.ProcessId}|{string.Join("`", Variables.Select(x => (x.Value.Contains("#") ? "Row" : "Single") + Constants.ListItemContentSeparator[0] + x.Key + Constants.ListItemContentSeparator[0] + x.Value))}";
         }
     }
 

@@ -138,7 +138,7 @@ namespace FenriZa.Services
 									columnSpan++;
 								}
 
-								var cellvalue = (string)payload.Substring(rowStart, j - rowStart);
+								var cellvalue = payload.Substring(rowStart, j - rowStart);
 								//Check if the cell needs to be decoded (not on first rows but on inner columns)
 								var item = grid.Count == 0 ? cellvalue : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(cellvalue));
 								// Only the first two rows are checked; a "|" inside a cell marks
@@ -168,7 +168,7 @@ namespace FenriZa.Services
 						}
 						DebugHelper.Tick("Start building");
 						//Add the last item
-						var last = (string)payload.Substring(rowStart, j - rowStart);
+						var last = payload.Substring(rowStart, j - rowStart);
 						row.Add(grid.Count == 0 ? last : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(last)));
 						grid.Add(row);
 

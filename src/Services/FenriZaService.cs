@@ -223,11 +223,11 @@ namespace FenriZa.Services
 					await Task.Delay(2500);
 
 
-					((Application.Current) as App).Restart(auto);
+					(Application.Current as App).Restart(auto);
 				}
 				catch
 				{
-					((Application.Current) as App).Restart(auto);
+					(Application.Current as App).Restart(auto);
 				}
 			}
 		}
@@ -256,10 +256,9 @@ namespace FenriZa.Services
 		void StartHeartbeat()
 		{
 			StopHeartBeat();
-			var callback = new TimerCallback(HeartbeatTick);
 			// First tick after 5000 ms, then every 5000 ms; lastMessage is reset so a fresh
 			// connection does not send a heartbeat at once.
-			timer = new Timer(callback, null, 5000, 5000);
+			timer = new Timer(HeartbeatTick, null, 5000, 5000);
 			lastMessage = DateTime.Now;
 		}
 
@@ -324,7 +323,7 @@ namespace FenriZa.Services
 
 					DebugHelper.Tick("Complete process loop");	
 				}
-				catch (Exception ex)
+				catch (Exception)
 				{
 					error = true;
 					Restart();
@@ -370,14 +369,14 @@ namespace FenriZa.Services
 				else if (control.Type == FenriZaControlType.TextBox) {
 					// Dictionary.Add throws on a duplicate control name, and again if ClearScreen
 					// has not emptied the fields since the previous layout.
-					ActiveFields.Add(control.Name, (view as IBBVariable));
+					ActiveFields.Add(control.Name, view as IBBVariable);
 					if (view is IEntry) {
 						view.Focused += Uicontrol_Focused;
 						view.Unfocused += Uicontrol_Unfocused;
 					}
 				}
 				else if (control.Type == FenriZaControlType.Grid) {
-					ActiveFields.Add(control.Name, (view as IBBVariable));
+					ActiveFields.Add(control.Name, view as IBBVariable);
 					if (view is BBIconGrid) {
 						(view as BBIconGrid).Command = ButtonCommand;
 						(view as BBIconGrid).CommandParameter = message.Controls.FirstOrDefault (x => x.Name == "@Confirm");
@@ -419,7 +418,7 @@ namespace FenriZa.Services
 		{
 			if (sender != null) 
 			{
-				var tabIndex = (((sender as BindableObject).BindingContext as ControlData).TabIndex);
+				var tabIndex = ((sender as BindableObject).BindingContext as ControlData).TabIndex;
 				// The next control is the one with the key tabIndex + 1; without it the sender keeps
 				// the focus.
 				if (TabControls.ContainsKey(tabIndex + 1)) //Next control is available
@@ -466,7 +465,7 @@ namespace FenriZa.Services
 				StateStorage.NoRestart = false;
 				if (x is ControlData) 
 				{
-					var controlData = (x as ControlData);
+					var controlData = x as ControlData;
 					var message = new ScreenLayoutConfirmMessage ();
 					message.DeviceId = SubscriptionInformation.DeviceId;
 					message.ButtonPressed = controlData;
@@ -525,8 +524,8 @@ namespace FenriZa.Services
 			{
 				if (entry is IEntry)
 				{
-					((entry as View)).Focused -= Uicontrol_Focused;
-					((entry as View)).Unfocused -= Uicontrol_Unfocused;
+					(entry as View).Focused -= Uicontrol_Focused;
+					(entry as View).Unfocused -= Uicontrol_Unfocused;
 				}
 			}
 
@@ -650,15 +649,15 @@ namespace FenriZa.Services
 									{
 										// Replaces the view with a wrapping control, so styles
 										// applied later in this loop go to the wrapper.
-										view = new GPSBBEntry((view as BBBarcodeEntry));
+										view = new GPSBBEntry(view as BBBarcodeEntry);
 									}
 									else {
-										view = new GPSBBEntry((view as BBEntry));
+										view = new GPSBBEntry(view as BBEntry);
 									}
 								}
 								else if (value.Value == "BarcodeScanner") 
 								{
-									if ((!(view is BBBarcodeEntry)) && (view is BBEntry)) 
+									if (!(view is BBBarcodeEntry) && view is BBEntry) 
 									{
 										view = new BBBarcodeEntry(view as BBEntry);
 									}
@@ -705,7 +704,7 @@ namespace FenriZa.Services
 
 				if (view is IEntry)
 				{
-					var entry = (view as IEntry);
+					var entry = view as IEntry;
 					if (fontsize > 0)
 					{
 						entry.Font = Font.SystemFontOfSize(fontsize, fontattribute);
@@ -735,7 +734,7 @@ namespace FenriZa.Services
 			List<byte> result = new List<byte>();
 			// Reads one byte at a time until the 0x02 end marker, so bytes after a message are
 			// never consumed. The first byte is assumed to be the 0x01 start marker.
-			while (currentByte[0] != (byte)0x02)
+			while (currentByte[0] != 0x02)
 			{
 				var read = await stream.ReadAsync(currentByte, 0, 1).ConfigureAwait(false);
 				if (read == 0)
@@ -758,9 +757,9 @@ namespace FenriZa.Services
 			// The text is sent as UTF-8, as AwaitMessage reads it. The payload is framed as 0x01,
 			// payload, 0x02 to match AwaitMessage.
 			var bytes = Encoding.UTF8.GetBytes(message.GetMessage()).ToList();
-			bytes.Insert(0, Convert.ToByte((byte)0x01));
-			bytes.Add(Convert.ToByte((byte)0x02));
-			await stream.WriteAsync(bytes.ToArray(), 0, bytes.ToArray().Length);
+			bytes.Insert(0, 0x01);
+			bytes.Add(0x02);
+			await stream.WriteAsync(bytes.ToArray(), 0, bytes.Count);
 		}
 	}
 }

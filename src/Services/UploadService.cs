@@ -65,7 +65,7 @@ namespace FenriZa.Services
                     result.Uploaded = response.IsSuccessStatusCode;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 result.Uploaded = false;
             }
