@@ -344,8 +344,7 @@ namespace FenriZa.Services
 			{
 				if (payload[i] == Constants.ContentSeparator[0])
 				{
-					var item = payload.Substring(start, i - start);
-					infoItem.Id = item;
+					infoItem.Id = payload.Substring(start, i - start);
 					start = i + 1;
 
 					// Reads key/value pairs until the next SegmentSeparator or the end of the
