@@ -32,11 +32,11 @@ namespace FenriZa.Services
 			switch (msgType)
 			{
 				case FenriZaClientMessageType.DeviceInformation:
-					return ParseDeviceInformationMessage(message.Split(Constants.SegmentSeparator, 2)[1]);
+					return ParseDeviceInformationMessage(parts[1]);
 				case FenriZaClientMessageType.SkinInformation:
-					return ParseSkinInformationMessage(message.Split(Constants.SegmentSeparator, 2)[1]);
+					return ParseSkinInformationMessage(parts[1]);
 				case FenriZaClientMessageType.ScreenLayout:
-					return ParseScreenLayoutMessage(message.Split(Constants.SegmentSeparator, 2)[1]);
+					return ParseScreenLayoutMessage(parts[1]);
 				default:
 					// Types without a payload parser still return a message carrying only their
 					// type.
